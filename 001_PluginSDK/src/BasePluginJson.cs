@@ -108,10 +108,10 @@ namespace PluginSDK
                                                   int t_cost,                 // number of iterations  //little endian 
                                                   int m_cost,                 // memory usage in kibibytes
                                                   int parallelism,            // number of threads and lanes
-                                                  IntPtr pwd, int pwdlen,     // password/message as bin
-                                                  IntPtr salt, int saltlen,   // salt, at least 8 bytes as bin
-                                                  IntPtr hash, int hashlen,   // min 4 bytes as bin, output signature
-                                                  IntPtr encoded, int encodedlen,
+                                                  IntPtr pwd, nint pwdlen,     // password/message as bin
+                                                  IntPtr salt, nint saltlen,   // salt, at least 8 bytes as bin
+                                                  IntPtr hash, nint hashlen,   // min 4 bytes as bin, output signature
+                                                  IntPtr encoded, nint encodedlen,
                                                   int type, int version
                                                  );
 

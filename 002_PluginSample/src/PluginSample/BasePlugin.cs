@@ -1,6 +1,6 @@
 namespace PluginSample
 {
-    using ADM.PluginSDK;
+    using PluginSDK;
     using Newtonsoft.Json;
     using System;
     using System.Runtime.InteropServices;
