@@ -8,19 +8,16 @@ using Xunit;
 namespace Backend.Tests
 {
     /// <summary>
-    /// Scans through the SSDWidgetFunc.dll stand-in. The tables are static, so these tests stay in
-    /// one class and run one after another.
+    /// Starts the sample on drive lists for the SSDWidgetFunc.dll stand-in. The tables are static,
+    /// so these tests stay in one class and run one after another.
     /// </summary>
     public class PluginSampleTests : IDisposable
     {
         private readonly string dir = Directory.CreateTempSubdirectory("drives").FullName;
 
         // The stand-in reads the list's name with getenv, which sees only the native environment.
-        [DllImport("libc", EntryPoint = "setenv")]
+        [DllImport("libc.so.6", EntryPoint = "setenv")]
         private static extern int SetNativeEnv(string name, string value, int overwrite);
-
-        [DllImport("libc", EntryPoint = "unsetenv")]
-        private static extern int UnsetNativeEnv(string name);
 
         public PluginSampleTests()
         {
@@ -34,27 +31,42 @@ namespace Backend.Tests
 
         public void Dispose()
         {
-            UnsetNativeEnv("SSD_DRIVE_LIST");
             Directory.Delete(this.dir, true);
         }
 
-        private BasePlugin Scan(params string[] drives)
+        /// <summary>Writes the drive list, then starts the program as a user does; returns what it printed.</summary>
+        private string Run(string[] drives, params string[] args)
         {
             string list = Path.Combine(this.dir, "drives.txt");
             File.WriteAllLines(list, drives);
             SetNativeEnv("SSD_DRIVE_LIST", list, 1);
-            return new BasePlugin();
+            var output = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                Program.Main(args);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return output.ToString().Replace("\r", "");
         }
 
         [Fact]
         public void ScanFillsTheTablesOfEachDriveFound()
         {
-            Scan("phyno=1|ModelName=C300|SerialNumber=SN1|Firmware=F1|Feature=OOB,Coresnapshot|PECycle=3000|AverageEraseCount=600|LifetimeLeft=0|PowerOnHours=1000|CurrentFreeBlock=10|FreeBlockThreshold=20|TotalSectorWrite=777|Partitions=C:50:200,D:50:200|SMART=9:Power On Hours:1000,242:Total LBAs Read:5000|MAC=AB0011223344",
-                 "phyno=3|ModelName=N900|Feature=TRIM|PECycle=3000|LifetimeLeft=90|nvme.PercentageUsed=7|nvme.DataUnitsRead=2|nvme.ControllerModel=N9");
+            string output = Run(new[]
+            {
+                "phyno=1|ModelName=C300|SerialNumber=SN1|Firmware=F1|Feature=OOB,Coresnapshot|PECycle=3000|AverageEraseCount=600|LifetimeLeft=0|PowerOnHours=1000|CurrentFreeBlock=10|FreeBlockThreshold=20|TotalSectorWrite=777|Partitions=C:50:200,D:50:200|SMART=9:Power On Hours:1000,242:Total LBAs Read:5000|MAC=AB0011223344",
+                "phyno=3|ModelName=N900|Feature=TRIM|PECycle=3000|LifetimeLeft=90|nvme.PercentageUsed=7|nvme.DataUnitsRead=2|nvme.ControllerModel=N9",
+            });
 
+            Assert.Contains("C300\nSN1\nF1\nOOB,Coresnapshot\n", output);
             Assert.Equal(2, Chkitem.findDev);
             Assert.Equal(new[] { "C300", "N900" }, DriveInfoLog.ModelName[..2]);
-            Assert.Equal(("SN1", "F1", 3), (DriveInfoLog.SerialNumber[0], DriveInfoLog.FirmwareVersion[0], DriveInfoLog.Phyno[1]));
+            Assert.Equal(3, DriveInfoLog.Phyno[1]);
             Assert.Equal(2, SMARTLog.ItemCnt[0]);
             Assert.Equal((242, "Total LBAs Read", 5000UL), (SMARTLog.ID[0, 1], SMARTLog.Attribute[0, 1], SMARTLog.RawData[0, 1]));
             Assert.True(Chkitem.isSSDReadWorkload[0]);
@@ -69,25 +81,27 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void BackupStampShowsOnTheRescan()
+        public void BackupStampShowsOnTheRescanAndTheNextStart()
         {
-            var plugin = Scan("phyno=0|ModelName=C300|Feature=Coresnapshot");
+            string[] drives = { "phyno=0|ModelName=C300|Feature=Coresnapshot" };
             DateTime before = DateTime.Now;
 
-            Assert.Equal(0, plugin.SSDBacKup(0, 1));
-            plugin.refresh_info();
+            string output = Run(drives, "backup", "0");
 
+            Assert.Contains("Backup of drive 0: done", output);
             var stamp = DateTime.ParseExact(Chkitem.backuptime[0], "yyyy/MM/dd HH:mm:ss", null);
             Assert.InRange(stamp, before.AddSeconds(-1), DateTime.Now);
+            Assert.Contains("backuptime:" + Chkitem.backuptime[0], output);
+            Assert.Contains("backuptime:" + Chkitem.backuptime[0], Run(drives));
         }
 
         [Theory]
         [InlineData(111, 80)] // the drive cannot tell: the native estimate
-        [InlineData(0, 80)]   // 0 while erase count is under PE cycle: the native estimate
+        [InlineData(0, 80)]   // 0 while the erase count is under the PE cycle: the native estimate
         [InlineData(70, 70)]  // otherwise the drive's own figure
         public void LifetimeTakesTheDriveFigureOnlyWhenItIsReal(int lifetimeLeft, int expected)
         {
-            Scan($"phyno=0|ModelName=C300|PECycle=3000|AverageEraseCount=600|LifetimeLeft={lifetimeLeft}");
+            Run(new[] { $"phyno=0|ModelName=C300|PECycle=3000|AverageEraseCount=600|LifetimeLeft={lifetimeLeft}" });
 
             Assert.Equal(expected, LifetimeStatusLog.percentage[0]);
         }
@@ -95,13 +109,13 @@ namespace Backend.Tests
         [Fact]
         public void BackupTimeTextFollowsSupportAndRecord()
         {
-            var plugin = Scan("phyno=0|ModelName=A|Feature=Coresnapshot", "phyno=1|ModelName=B|Feature=TRIM", "phyno=2|ModelName=C|Feature=Coresnapshot,Lite2");
+            string[] drives = { "phyno=0|ModelName=A|Feature=Coresnapshot", "phyno=1|ModelName=B|Feature=TRIM", "phyno=2|ModelName=C|Feature=Coresnapshot,Lite2" };
+
+            Run(drives);
             Assert.Equal(new[] { "Never backup", "No Support.", "Never backup" }, Chkitem.backuptime[..3]);
             Assert.True(Chkitem.Lite2[2]);
 
-            Assert.Equal(0, plugin.SSDBacKup(2, 1));
-            plugin.refresh_info();
-
+            Run(drives, "backup", "2");
             Assert.Equal(new[] { "Never backup", "No Support." }, Chkitem.backuptime[..2]);
             Assert.StartsWith(DateTime.Now.ToString("yyyy/"), Chkitem.backuptime[2]);
         }
@@ -109,7 +123,7 @@ namespace Backend.Tests
         [Fact]
         public void OutOfBandMacIsReadUntilOneStartsWith12()
         {
-            Scan("phyno=0|Feature=OOB", "phyno=1|Feature=OOB|MAC=AB0011223344", "phyno=2|Feature=OOB|MAC=120011223344", "phyno=3|Feature=OOB|MAC=CD0011223344");
+            Run(new[] { "phyno=0|Feature=OOB", "phyno=1|Feature=OOB|MAC=AB0011223344", "phyno=2|Feature=OOB|MAC=120011223344", "phyno=3|Feature=OOB|MAC=CD0011223344" });
 
             Assert.Null(Chkitem.gMAC[0]); // half or more 0xFF: no MAC
             Assert.Equal("AB0011223344", Chkitem.gMAC[1]);
@@ -118,23 +132,9 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void NoDriveListMeansNoDevice()
+        public void EmptyDriveListMeansNoDevice()
         {
-            var output = new StringWriter();
-            var console = Console.Out;
-            Console.SetOut(output);
-            Chkitem.consolemode = true;
-            try
-            {
-                new BasePlugin();
-            }
-            finally
-            {
-                Chkitem.consolemode = false;
-                Console.SetOut(console);
-            }
-
-            Assert.Contains("No Calteno device", output.ToString());
+            Assert.Contains("No Calteno device", Run(new string[0]));
         }
     }
 }

@@ -7,7 +7,7 @@ namespace PluginSample
         /// <summary>
         /// Scans and prints the drives; "backup N" then stamps drive N's backup time and rescans.
         /// </summary>
-        private static void Main(string[] args)
+        internal static void Main(string[] args)
         {
             Chkitem.consolemode = true;
             var plugin = new BasePlugin();
