@@ -96,12 +96,13 @@ namespace Backend.Tests
         }
 
         [Theory]
-        [InlineData(111, 80)] // the drive cannot tell: the native estimate
-        [InlineData(0, 80)]   // 0 while the erase count is under the PE cycle: the native estimate
-        [InlineData(70, 70)]  // otherwise the drive's own figure
-        public void LifetimeTakesTheDriveFigureOnlyWhenItIsReal(int lifetimeLeft, int expected)
+        [InlineData(111, 11, 80)] // the drive cannot tell: the native estimate
+        [InlineData(0, 11, 80)]   // 0 while the erase count is under the PE cycle: the native estimate
+        [InlineData(70, 11, 70)]  // otherwise the drive's own figure
+        [InlineData(70, 17, 80)]  // bus type 0x11 (NVMe): always the native estimate
+        public void LifetimeTakesTheDriveFigureOnlyWhenItIsReal(int lifetimeLeft, int busType, int expected)
         {
-            Run(new[] { $"phyno=0|ModelName=C300|PECycle=3000|AverageEraseCount=600|LifetimeLeft={lifetimeLeft}" });
+            Run(new[] { $"phyno=0|ModelName=C300|busType={busType}|PECycle=3000|AverageEraseCount=600|LifetimeLeft={lifetimeLeft}" });
 
             Assert.Equal(expected, LifetimeStatusLog.percentage[0]);
         }

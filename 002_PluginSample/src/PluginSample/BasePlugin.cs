@@ -419,12 +419,7 @@ namespace PluginSample
 
             IntPtr ptr = default(IntPtr);
 
-            // For bus type 0x11 the native health call is skipped, and ptr is passed on unchanged.
-            if (DriveInfoLog.busType[i] != 0x11)
-            {
-                BasePlugin.lpDLLGetHealthStatus(ref ptr, i, DriveInfoLog.SMARTVer[i], DriveInfoLog.Solution[i], DriveInfoLog.CurrentFreeBlock[i], DriveInfoLog.FreeBlockThreshold[i], DriveInfoLog.TotalLaterBadCount[i], DriveInfoLog.BadBlockThreshold[i], DriveInfoLog.AverageEraseCount[i], DriveInfoLog.SSDProtectMode[i], DriveInfoLog.PECycle[i]);
-
-            }
+            BasePlugin.lpDLLGetHealthStatus(ref ptr, i, DriveInfoLog.SMARTVer[i], DriveInfoLog.Solution[i], DriveInfoLog.CurrentFreeBlock[i], DriveInfoLog.FreeBlockThreshold[i], DriveInfoLog.TotalLaterBadCount[i], DriveInfoLog.BadBlockThreshold[i], DriveInfoLog.AverageEraseCount[i], DriveInfoLog.SSDProtectMode[i], DriveInfoLog.PECycle[i]);
 
             healthStatus[0] = (HEALTH_STATUS)Marshal.PtrToStructure(ptr, typeof(HEALTH_STATUS));
 
@@ -444,10 +439,7 @@ namespace PluginSample
             IntPtr ptr = default(IntPtr);
 
             lifetimeStatus = new LIFETIME_STATUS[10];
-            if (DriveInfoLog.busType[i] != 0x11)
-            {
-                BasePlugin.lpDLLGetLifetimeStatus(ref ptr, DriveInfoLog.Solution[i], DriveInfoLog.SerialNumber[i], i, DriveInfoLog.AverageEraseCount[i], DriveInfoLog.PECycle[i], DriveInfoLog.PowerOnHours[i]);
-            }
+            BasePlugin.lpDLLGetLifetimeStatus(ref ptr, DriveInfoLog.Solution[i], DriveInfoLog.SerialNumber[i], i, DriveInfoLog.AverageEraseCount[i], DriveInfoLog.PECycle[i], DriveInfoLog.PowerOnHours[i]);
 
 
             lifetimeStatus[0] = (LIFETIME_STATUS)Marshal.PtrToStructure(ptr, typeof(LIFETIME_STATUS));
