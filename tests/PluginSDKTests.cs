@@ -159,6 +159,28 @@ namespace Backend.Tests
             Assert.Null(alarm.Error);
         }
 
+        /// <summary>Signs as SignNTimeJsonRpc does, through the SDK's Argon2 code, with a salt the caller picks.</summary>
+        private class SaltedSigner : BasePluginJson
+        {
+            internal static string Resign(string request, string salt)
+            {
+                var o = JObject.Parse(request);
+                string method = o["method"].ToString().Split('?')[0];
+                o["method"] = method;
+                o["method"] = Constants.Methods.Auth.MethodAuth(method) + Signature.CreateSignature(o.ToString(Formatting.None), salt, Key);
+                return o.ToString(Formatting.None);
+            }
+        }
+
+        [Fact]
+        public void RequestSignedWithAnEightByteSaltIsAccepted()
+        {
+            // 8 salt bytes are 11 base64 digits: the one case where the padding is not the length mod 4
+            string request = SaltedSigner.Resign(SignedRequest("v2/notifyPluginCommand", CommandParams()), "8bytesal");
+
+            Assert.Equal(ValidateRequest.RequestStatus.Commands, new ValidateRequest(request, Key, AppGUID).Status);
+        }
+
         [Theory]
         [InlineData("wrong appGUID", ValidateRequest.RequestStatus.InvalidParams, "-32602")]
         [InlineData("tampered", ValidateRequest.RequestStatus.InvalidSignature, "-32604")]

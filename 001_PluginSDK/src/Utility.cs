@@ -16,7 +16,7 @@ namespace PluginSDK
 
         public static string FromBase64NoPadding(string input)
         {
-            int size = input.Length % 4;
+            int size = (4 - input.Length % 4) % 4;
             for (var i = 0; i < size; i ++)
                 input += "=";
 
