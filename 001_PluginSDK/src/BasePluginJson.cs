@@ -80,9 +80,11 @@ namespace PluginSDK
         {
             var o = JObject.Parse(input);
             var paramsobj = o[Constants.CommonKey.Params] as JObject;
-            if (!paramsobj.ContainsKey(Constants.CommonKey.Epoch))
+            if (paramsobj == null || !paramsobj.ContainsKey(Constants.CommonKey.Epoch))
                 return false;
             string method = (string)o[Constants.CommonKey.Method];
+            if (method == null || !method.Contains("?"))
+                return false;
             string apiMethod = method.Substring(0, method.IndexOf("?", StringComparison.InvariantCulture));
             string authorization = method.Substring(method.IndexOf(Constants.Methods.Auth.Suffix + "=", StringComparison.InvariantCulture) + (Constants.Methods.Auth.Suffix + "=").Length);
             o[Constants.CommonKey.Method] = apiMethod;
@@ -132,8 +134,12 @@ namespace PluginSDK
                 const int ArgonVersion = 0x13;  // 0x13
 
                 int re = argon2_hash(iteration, mem, parallelism, pwd, password.Length, saltBinPtr, salt.Length, hash, hashLen, encoded, encodedLen, ArgonType, ArgonVersion);
-                string hashResultSalt = System.Runtime.InteropServices.Marshal.PtrToStringAnsi(hash);
-                string encodeResult = System.Runtime.InteropServices.Marshal.PtrToStringAnsi(encoded);
+                string hashResultSalt = System.Runtime.InteropServices.Marshal.PtrToStringAnsi(hash, hashLen);
+                string encodeResult = re == 0 ? System.Runtime.InteropServices.Marshal.PtrToStringAnsi(encoded) : null;
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(pwd);
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(saltBinPtr);
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(hash);
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(encoded);
 
                 return encodeResult;
             }

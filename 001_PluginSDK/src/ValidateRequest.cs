@@ -81,7 +81,7 @@ namespace PluginSDK
                     if (method.StartsWith(Constants.Methods.GetAPI("v2", "notifyPluginCommand")))
                     {
                         var paramsJson = RequestJson["params"] as JObject;
-                        // Both a missing params object and an appGUID mismatch give -32602.
+                        // Both a missing params object and an appGUID mismatch set -32602 here.
                         if (paramsJson == null || (string)paramsJson["appGUID"] != appGUID)
                         {
 
