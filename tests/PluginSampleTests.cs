@@ -95,6 +95,18 @@ namespace Backend.Tests
             Assert.Contains("backuptime:" + Chkitem.backuptime[0], Run(drives));
         }
 
+        [Fact]
+        public void RescanAfterTheDrivesAreGoneCountsNone()
+        {
+            Run(new[] { "phyno=0|ModelName=C300", "phyno=1|ModelName=N900" });
+            var plugin = new BasePlugin();
+            File.WriteAllLines(Path.Combine(this.dir, "drives.txt"), new string[0]);
+
+            plugin.refresh_info();
+
+            Assert.Equal(0, Chkitem.findDev);
+        }
+
         [Theory]
         [InlineData(111, 11, 80)] // the drive cannot tell: the native estimate
         [InlineData(0, 11, 80)]   // 0 while the erase count is under the PE cycle: the native estimate

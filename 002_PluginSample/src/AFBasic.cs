@@ -126,6 +126,7 @@ public struct NVME_SMART_INFO
     public int SSDProtectMode; 
 };	
 
+[StructLayout(LayoutKind.Sequential, Pack = 1)]
 public struct BASIC_NVME_SMART_INFO
 {
     public byte CriticalWarning;
@@ -173,6 +174,7 @@ public struct BASIC_NVME_SMART_INFO
     public byte[] Reserved1;
 }
 
+[StructLayout(LayoutKind.Sequential, Pack = 1)]
 public struct CALTENO_NVME_SMART_INFO
 {
     UInt16 ControllerModel;

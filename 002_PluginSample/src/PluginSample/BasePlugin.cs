@@ -151,9 +151,9 @@ namespace PluginSample
         }
 
         /// <summary>
-        /// Runs the same scan as Initialize, except that it resets the scratch drive buffer and
-        /// does not print the feature string. Values in the static tables at indexes beyond the new
-        /// drive count are not cleared.
+        /// Runs the same scan as Initialize, except that it resets the scratch drive buffer and the
+        /// drive count and does not print the feature string. Values in the static tables at
+        /// indexes beyond the new drive count are not cleared.
         /// </summary>
         public virtual void refresh_info()
         {
@@ -164,6 +164,7 @@ namespace PluginSample
             
 
             this.driveInfo = new DRIVE_INFO[1];
+            Chkitem.findDev = 0;
             int DevNo = 0;
             for (int i = 0; i < 5; i++)
             {
@@ -269,15 +270,22 @@ namespace PluginSample
             DriveInfoLog.DriveSpeed[i] = DriveInfoLog.DriveSpeed[i].Replace("\0", "");
 
             DriveInfoLog.Phyno[i] = this.driveInfo[0].phyno;
-            // Feature flags are found by substring match. Coresnapshot and Lite2 are only ever set
-            // to true here, while OOB is set both ways on every call.
+            // Feature flags are found by substring match and set both ways on every call.
             if (DriveInfoLog.SupportFeature[i].IndexOf("Coresnapshot") != -1)
             {
                 Chkitem.isCoresnapshotsupport[i] = true;
             }
+            else
+            {
+                Chkitem.isCoresnapshotsupport[i] = false;
+            }
             if (DriveInfoLog.SupportFeature[i].IndexOf("Lite2") != -1)
             {
                 Chkitem.Lite2[i] = true;
+            }
+            else
+            {
+                Chkitem.Lite2[i] = false;
             }
             if (DriveInfoLog.SupportFeature[i].IndexOf("OOB") != -1)
             {
@@ -684,7 +692,9 @@ namespace PluginSample
 
             // The native call gets a copy in unmanaged memory rather than the managed array. A
             // native result of 0 is returned as 0 (success); any other result is returned as 1.
-            if (BasePlugin.lpDLLSetBackupTime(DriveInfoLog.Phyno[i], mode, p) == 0)
+            int re = BasePlugin.lpDLLSetBackupTime(DriveInfoLog.Phyno[i], mode, p);
+            Marshal.FreeHGlobal(p);
+            if (re == 0)
             {
                 return 0;
             }
