@@ -1,6 +1,6 @@
 /*
  * STAND-IN for the SSD vendor's native library SSDWidgetFunc.dll. The SSD is a device and is not
- * rebuilt: this file exports only the functions 002_PluginSample calls, and answers them from a
+ * rebuilt: this file exports only the functions PluginSample calls, and answers them from a
  * drive list that a user writes, named by the environment variable SSD_DRIVE_LIST.
  *
  * The list holds a drive a line, as key=value pairs split by '|'; lines starting with '#' are
