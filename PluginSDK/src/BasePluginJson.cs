@@ -123,18 +123,17 @@ namespace PluginSDK
 
             public static string Argon2Signature(string password, string salt, int mem, int iteration, int hashLen, int parallelism)
             {
-                int encodedLen = argon2_encodedlen(iteration, mem, parallelism, salt.Length, hashLen, /* Argon2_id */ 2);       // ref : https://github.com/P-H-C/phc-winner-argon2/blob/master/include/argon2.h
+                const int ArgonType = 2; // Id : 2 / i : 1  / d : 0
+                const int ArgonVersion = 0x13;  // 0x13
+
+                int encodedLen = argon2_encodedlen(iteration, mem, parallelism, salt.Length, hashLen, ArgonType);       // ref : https://github.com/P-H-C/phc-winner-argon2/blob/master/include/argon2.h
 
                 IntPtr pwd = System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(password);
                 IntPtr saltBinPtr = System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(salt);
                 IntPtr hash = System.Runtime.InteropServices.Marshal.AllocHGlobal(hashLen);
                 IntPtr encoded = System.Runtime.InteropServices.Marshal.AllocHGlobal(encodedLen);
 
-                const int ArgonType = 2; // Id : 2 / i : 1  / d : 0
-                const int ArgonVersion = 0x13;  // 0x13
-
                 int re = argon2_hash(iteration, mem, parallelism, pwd, password.Length, saltBinPtr, salt.Length, hash, hashLen, encoded, encodedLen, ArgonType, ArgonVersion);
-                string hashResultSalt = System.Runtime.InteropServices.Marshal.PtrToStringAnsi(hash, hashLen);
                 string encodeResult = re == 0 ? System.Runtime.InteropServices.Marshal.PtrToStringAnsi(encoded) : null;
                 System.Runtime.InteropServices.Marshal.FreeHGlobal(pwd);
                 System.Runtime.InteropServices.Marshal.FreeHGlobal(saltBinPtr);
@@ -147,9 +146,8 @@ namespace PluginSDK
             public static string CreateSignature(string input, string salt, string accesskey)
             {
                 string jsonSHA1DigestLower = Utility.SHA1HexDigest(input);
-                string parametersEncoded = Argon2Signature($"{jsonSHA1DigestLower}|{accesskey}", salt, 64, 16,
+                return Argon2Signature($"{jsonSHA1DigestLower}|{accesskey}", salt, 64, 16,
                     16, 8);
-                return parametersEncoded;
             }
         }
     }

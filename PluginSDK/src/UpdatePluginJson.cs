@@ -198,9 +198,7 @@ namespace PluginSDK
 
         public JObject AddAlarmParam(string name, string displayName, string description, string displayType, bool required, string displayFormat, JArray displayValues)
         {
-            var alarmParam = AddCommandParam(name, displayName, description, displayType, required, displayFormat, displayValues);
-
-            return alarmParam;
+            return AddCommandParam(name, displayName, description, displayType, required, displayFormat, displayValues);
         }
     }
 }

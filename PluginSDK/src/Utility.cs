@@ -30,8 +30,7 @@ namespace PluginSDK
             // 將輸入字串轉換為位元組陣列並計算雜湊資料 
             byte[] data = Encoding.UTF8.GetBytes(input); 
             byte[] hashData = sha1Hash.ComputeHash(data); 
-            string hash = ToHexString(hashData); 
-            return hash; 
+            return ToHexString(hashData); 
         }
 
         public static string MD5HexDigest(string input)
@@ -62,7 +61,7 @@ namespace PluginSDK
 
         private static string ToHexString(byte[] bytes)
         {
-            var sb = String.Empty;
+            var hex = String.Empty;
             if (bytes != null)
             {
                 var stringBuilder = new StringBuilder();
@@ -70,10 +69,10 @@ namespace PluginSDK
                 {
                     stringBuilder.Append(bytes[i].ToString("x2", CultureInfo.InvariantCulture));
                 }
-                sb = stringBuilder.ToString();
+                hex = stringBuilder.ToString();
             }
 
-            return sb;
+            return hex;
         }
     }
 }

@@ -195,9 +195,8 @@ namespace PluginSDK
         /// </summary>
         private static string GetCmdAckMsg(string Code)
         {
-            var lookup = errorMap.ToLookup(x => x.Key, x => x.Value); ;
-            string result = lookup[Code].Single();
-            return result;
+            var lookup = errorMap.ToLookup(x => x.Key, x => x.Value);
+            return lookup[Code].Single();
         }
     }
 }
