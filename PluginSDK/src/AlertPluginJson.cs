@@ -15,7 +15,7 @@ namespace PluginSDK
 
         public AlertPluginJson()
         {
-            JsonObj["method"] = Constants.Methods.GetAPI("v2", "notifyPluginAlert"); ;
+            JsonObj[Constants.CommonKey.Method] = Constants.Methods.GetAPI(Constants.Methods.Version.V2, Constants.Methods.NotifyPluginAlert);
         }
 
         /// <summary>
@@ -24,9 +24,9 @@ namespace PluginSDK
         /// </summary>
         public AlertPluginJson(JObject alarmUpdateJson)
         {
-            JsonObj["method"] = Constants.Methods.GetAPI("v2", "notifyPluginAlert"); ;
+            JsonObj[Constants.CommonKey.Method] = Constants.Methods.GetAPI(Constants.Methods.Version.V2, Constants.Methods.NotifyPluginAlert);
 
-            foreach (JProperty prop in (alarmUpdateJson["params"] as JObject).Properties())
+            foreach (JProperty prop in (alarmUpdateJson[Constants.CommonKey.Params] as JObject).Properties())
             {
                 if (ParamsJson.ContainsKey(prop.Name))
                     ParamsJson[prop.Name] = prop.Value;
@@ -35,22 +35,22 @@ namespace PluginSDK
             }
 
             //collect the module alarm list
-            foreach (JToken row in ParamsJson["modules"])
+            foreach (JToken row in ParamsJson[Constants.Alarms.Key.Modules])
             {
                 // Rows that are not objects are stored as null.
                 ModulesAlarms.Add(row as JObject);
             }
 
             // Reads ModuleName after the copy, so a moduleName from the request is overwritten.
-            ParamsJson["moduleName"] = ModuleName;
+            ParamsJson[Constants.ModuleKey.ModuleName] = ModuleName;
 
-            ParamsJson.Remove("modules");
+            ParamsJson.Remove(Constants.Alarms.Key.Modules);
 
             if (AlarmsJson == null)
                 AlarmsJson = new JArray();
             // The same array instance is referenced, so later AddAlarmObject calls show up in
             // params.
-            ParamsJson["alarms"] = AlarmsJson;
+            ParamsJson[Constants.Alerts.Key.Alarms] = AlarmsJson;
         }
 
         private JArray AlarmsJson { get; set; }
@@ -65,11 +65,11 @@ namespace PluginSDK
         /// </summary>
         public void AddAlertsParams()
         {
-            AddParamsProperty("appGUID", AppGUID);
-            AddParamsProperty("moduleName", ModuleName);
+            AddParamsProperty(Constants.CommonKey.AppGUID, AppGUID);
+            AddParamsProperty(Constants.ModuleKey.ModuleName, ModuleName);
             if (AlarmsJson != null)
             {
-                AddParamsProperty("alarms", AlarmsJson);
+                AddParamsProperty(Constants.Alerts.Key.Alarms, AlarmsJson);
             }
         }
 
@@ -81,10 +81,10 @@ namespace PluginSDK
         {
             JObject alarm = new JObject()
             {
-                ["name"] = name,
-                ["action"] = action,
-                ["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString(CultureInfo.InvariantCulture),
-                ["message"] = message,
+                [Constants.Alerts.Key.Name] = name,
+                [Constants.Alerts.Key.Action] = action,
+                [Constants.Alerts.Key.Time] = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString(CultureInfo.InvariantCulture),
+                [Constants.Alerts.Key.Message] = message,
             };
 
             if (AlarmsJson == null)

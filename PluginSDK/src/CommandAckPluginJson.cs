@@ -11,12 +11,12 @@ namespace PluginSDK
         public readonly List<JObject> Commands = new List<JObject>();
         public CommandAckPluginJson()
         {
-            JsonObj ["method"] = Constants.Methods.GetAPI(Constants.Methods.Version.V2, Constants.Methods.NotifyPluginCommandAck);
+            JsonObj[Constants.CommonKey.Method] = Constants.Methods.GetAPI(Constants.Methods.Version.V2, Constants.Methods.NotifyPluginCommandAck);
         }
 
         public CommandAckPluginJson(JObject commandJson)
         {
-            JsonObj ["method"] = Constants.Methods.GetAPI(Constants.Methods.Version.V2, Constants.Methods.NotifyPluginCommandAck);
+            JsonObj[Constants.CommonKey.Method] = Constants.Methods.GetAPI(Constants.Methods.Version.V2, Constants.Methods.NotifyPluginCommandAck);
 
             //Copy to JsonObj.ParamsJson
             foreach (JProperty p in ((JObject)commandJson[Constants.CommonKey.Params]).Properties()) {

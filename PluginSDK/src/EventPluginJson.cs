@@ -10,7 +10,7 @@ namespace PluginSDK
 
         public EventPluginJson()
         {
-            JsonObj ["method"] = Constants.Methods.GetAPI(Constants.Methods.Version.V2, Constants.Methods.NotifyPluginEvent);
+            JsonObj[Constants.CommonKey.Method] = Constants.Methods.GetAPI(Constants.Methods.Version.V2, Constants.Methods.NotifyPluginEvent);
             EventsJson = new JArray();
         }
 

@@ -10,7 +10,7 @@ namespace PluginSDK
 
         public MetricPluginJson()
         {
-            JsonObj ["method"] = Constants.Methods.GetAPI(Constants.Methods.Version.V2, Constants.Methods.NotifyPluginMetric);
+            JsonObj[Constants.CommonKey.Method] = Constants.Methods.GetAPI(Constants.Methods.Version.V2, Constants.Methods.NotifyPluginMetric);
             MetricsJson = new JArray();
         }
 

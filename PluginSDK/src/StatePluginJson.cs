@@ -10,7 +10,7 @@ namespace PluginSDK
 
         public StatePluginJson()
         {
-            JsonObj ["method"] = Constants.Methods.GetAPI(Constants.Methods.Version.V2, Constants.Methods.NotifyPluginState);
+            JsonObj[Constants.CommonKey.Method] = Constants.Methods.GetAPI(Constants.Methods.Version.V2, Constants.Methods.NotifyPluginState);
 
             StatesJson = new JArray();
         }

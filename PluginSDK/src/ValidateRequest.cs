@@ -56,13 +56,13 @@ namespace PluginSDK
                 {
                     // A missing or wrong version sets InvalidParams but does not stop the method
                     // checks, which may replace it.
-                    if (!RequestJson.ContainsKey("jsonrpc") || (string)(RequestJson["jsonrpc"]) != "2.0")
+                    if (!RequestJson.ContainsKey(Constants.CommonKey.JSONRPC) || (string)(RequestJson[Constants.CommonKey.JSONRPC]) != Constants.JSONRPCVersion)
                     {
 
                         Console.WriteLine($"Invalid message\n{request}");
                         Error = new JObject()
                         {
-                            ["jsonrpc"] = "2.0",
+                            [Constants.CommonKey.JSONRPC] = Constants.JSONRPCVersion,
                             ["error"] = new JObject()
                             {
                                 ["code"] = "-32602",
@@ -74,20 +74,20 @@ namespace PluginSDK
 
                     // A missing method gives null, and StartsWith then throws, which ends in
                     // ParseJsonError.
-                    var method = (string)(RequestJson["method"]);
+                    var method = (string)(RequestJson[Constants.CommonKey.Method]);
 
                     // Prefix match, so any method that begins with this name is treated as a
                     // command.
-                    if (method.StartsWith(Constants.Methods.GetAPI("v2", "notifyPluginCommand")))
+                    if (method.StartsWith(Constants.Methods.GetAPI(Constants.Methods.Version.V2, Constants.Methods.NotifyPluginCommand)))
                     {
-                        var paramsJson = RequestJson["params"] as JObject;
+                        var paramsJson = RequestJson[Constants.CommonKey.Params] as JObject;
                         // Both a missing params object and an appGUID mismatch set -32602 here.
-                        if (paramsJson == null || (string)paramsJson["appGUID"] != appGUID)
+                        if (paramsJson == null || (string)paramsJson[Constants.CommonKey.AppGUID] != appGUID)
                         {
 
                             Error = new JObject()
                             {
-                                ["jsonrpc"] = "2.0",
+                                [Constants.CommonKey.JSONRPC] = Constants.JSONRPCVersion,
                                 ["error"] = new JObject()
                                 {
                                     ["code"] = "-32602",
@@ -103,7 +103,7 @@ namespace PluginSDK
                         {
                             Error = new JObject()
                             {
-                                ["jsonrpc"] = "2.0",
+                                [Constants.CommonKey.JSONRPC] = Constants.JSONRPCVersion,
                                 ["error"] = new JObject()
                                 {
                                     ["code"] = "-32604",
@@ -118,16 +118,16 @@ namespace PluginSDK
                         if (Error == null)
                             Status = RequestStatus.Commands;
                     }
-                    else if (method.StartsWith(Constants.Methods.GetAPI("v2", "notifyPluginAlarmUpdate")))
+                    else if (method.StartsWith(Constants.Methods.GetAPI(Constants.Methods.Version.V2, Constants.Methods.NotifyPluginAlarmUpdate)))
                     {
                         //validate App ID
-                        var paramsJson = RequestJson["params"] as JObject;
+                        var paramsJson = RequestJson[Constants.CommonKey.Params] as JObject;
 
-                        if (paramsJson == null || (string)paramsJson["appGUID"] != appGUID)
+                        if (paramsJson == null || (string)paramsJson[Constants.CommonKey.AppGUID] != appGUID)
                         {
                             Error = new JObject()
                             {
-                                ["jsonrpc"] = "2.0",
+                                [Constants.CommonKey.JSONRPC] = Constants.JSONRPCVersion,
                                 ["error"] = new JObject()
                                 {
                                     ["code"] = "-32602",
@@ -142,7 +142,7 @@ namespace PluginSDK
                         {
                             Error = new JObject()
                             {
-                                ["jsonrpc"] = "2.0",
+                                [Constants.CommonKey.JSONRPC] = Constants.JSONRPCVersion,
                                 ["error"] = new JObject()
                                 {
                                     ["code"] = "-32604",
@@ -161,7 +161,7 @@ namespace PluginSDK
                         //error
                         Error = new JObject()
                         {
-                            ["jsonrpc"] = "2.0",
+                            [Constants.CommonKey.JSONRPC] = Constants.JSONRPCVersion,
                             ["error"] = new JObject()
                             {
                                 ["code"] = "-32601",
@@ -177,7 +177,7 @@ namespace PluginSDK
                 //error
                 Error = new JObject()
                 {
-                    ["jsonrpc"] = "2.0",
+                    [Constants.CommonKey.JSONRPC] = Constants.JSONRPCVersion,
                     ["error"] = new JObject()
                     {
                         ["code"] = "-32700",
