@@ -326,7 +326,7 @@ namespace PluginSample
 
             // Used share of all partitions in percent, or 0 when the total is 0. Example: total
             // 200 and free 50 give (200 - 50) / 200 * 100 = 75.
-            hu_used = hd_Total == 0 ? 0 : (float)(hd_Total - hd_Free) / (float)(hd_Total) * 100;
+            hu_used = hd_Total == 0 ? 0 : (float)(hd_Total - hd_Free) / hd_Total * 100;
             
             DriveInfoLog.isPartStartOffset4KAlignment[i] = this.driveInfo[0].isPartStartOffset4KAlignment;
             DriveInfoLog.isCryptoScrambleSupport[i] = this.driveInfo[0].isCryptoScrambleSupport;
@@ -654,9 +654,6 @@ namespace PluginSample
 
             int sum = 0;
             int i2 = 0;
-            String str = String.Empty;
-
-            StringBuilder sb = new StringBuilder();
 
 
             byte[] byteArr = new byte[512];
@@ -683,7 +680,6 @@ namespace PluginSample
                 {
                     byteArr[511] = (byte)(~sum + 1);
                 }
-                sb.Append(byteArr[i2].ToString("X2"));
             }
 
             IntPtr p = Marshal.AllocHGlobal(Marshal.SizeOf(byteArr[0]) * byteArr.Length);
@@ -721,7 +717,7 @@ namespace PluginSample
                 // The record is used only when its first byte is 0x22. If it isn't, gMAC_1 keeps
                 // whatever an earlier drive stored, and the prefix test below runs against that
                 // older value.
-                if ((dataRead[0] == 0x22))
+                if (dataRead[0] == 0x22)
                 {
                     int Index = 0;
                     // Looks at the 12 bytes from offset 15, where the MAC text lives. If half or

@@ -261,8 +261,8 @@ namespace PluginSample
         public static string gMAC_1 = "000000000000";
 
         /// <summary>
-        /// Shared across the plugin like the other static fields; nothing here resets it between
-        /// scans.
+        /// Shared across the plugin like the other static fields; each scan, Initialize or
+        /// refresh_info, counts it up from 0.
         /// </summary>
         public static int findDev = 0;
     }
